@@ -23,7 +23,7 @@ namespace CustomInstallDriverApp
                 var method = type.GetMethod("Start");//获取名为 "Start" 的方法
                 if (method != null)
                 {
-                    method.Invoke(instance, new object[] { inputValue });//调用
+                    return (int)method.Invoke(instance, new object[] { inputValue });//调用
                 }
             }
             else

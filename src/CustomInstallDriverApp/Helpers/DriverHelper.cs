@@ -1,3 +1,4 @@
+using CustomInstallDriverApp.Entitys;
 using System;
 using System.Runtime.InteropServices;
 using System.Management;
@@ -52,6 +53,22 @@ namespace CustomInstallDriverApp.Helpers
             {
                 return "当前平台不支持 System.Management。";
             }
+        }
+
+        /// <summary>
+        /// 是否仍安装有该设备的驱动
+        /// </summary>
+        public static bool IsInstalled(InputValue inputValue)
+        {
+            return RegistryHelper.IsInstall(inputValue, "SYSTEM\\CurrentControlSet\\Control\\Class");
+        }
+
+        /// <summary>
+        /// 获取设备的硬件ID
+        /// </summary>
+        public static string GetHardwareID(InputValue inputValue)
+        {
+            return RegistryHelper.ReadRegistHardwareID(inputValue.SelectId, inputValue.DriverType.Equals("W") ? inputValue.WGuid : inputValue.BGuid, inputValue);
         }
 
         private static string EscapeWql(string value)
