@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Xunit;
 
 namespace CustomInstallDriverApp.Tests
@@ -63,12 +62,8 @@ namespace CustomInstallDriverApp.Tests
             try
             {
                 Assert.Equal(0, Run(out _, "UNINSTALL", "0", "MTK7612", "mtkwlan.inf", "W"));
-                var log = Path.Combine(folder, "devcon.log");
-                for (var i = 0; i < 50 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); i++)
-                {
-                    Thread.Sleep(100);
-                }
-                Assert.Equal(new[] { "rescan", "rescan" }, File.ReadAllLines(log));
+                // DEVCON 调用结束后才返回
+                Assert.Equal(new[] { "rescan", "rescan" }, File.ReadAllLines(Path.Combine(folder, "devcon.log")));
             }
             finally
             {

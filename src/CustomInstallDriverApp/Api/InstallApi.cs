@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace CustomInstallDriverApp.Api
 {
@@ -7,8 +8,19 @@ namespace CustomInstallDriverApp.Api
     /// </summary>
     public class InstallApi
     {
-        [DllImport("setupapi.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern bool SetupCopyOEMInf(string SourceInfFileName, string OEMSourceMediaLocation, OemSourceMediaType OEMSourceMediaType, OemCopyStyle CopyStyle, ref string DestinationInfFileName, int DestinationInfFileNameSize, ref int RequiredSize, string DestinationInfFileNameComponent);
+        [DllImport("setupapi.dll", SetLastError = true, CharSet = CharSet.Unicode, EntryPoint = "SetupCopyOEMInfW")]
+        private static extern bool SetupCopyOEMInfW(string SourceInfFileName, string OEMSourceMediaLocation, OemSourceMediaType OEMSourceMediaType, OemCopyStyle CopyStyle, StringBuilder DestinationInfFileName, int DestinationInfFileNameSize, ref int RequiredSize, string DestinationInfFileNameComponent);
+
+        /// <summary>
+        /// 复制inf到驱动库，DestinationInfFileNameSize 为0时不取回目标文件名（传入空缓冲区）
+        /// </summary>
+        public static bool SetupCopyOEMInf(string SourceInfFileName, string OEMSourceMediaLocation, OemSourceMediaType OEMSourceMediaType, OemCopyStyle CopyStyle, ref string DestinationInfFileName, int DestinationInfFileNameSize, ref int RequiredSize, string DestinationInfFileNameComponent)
+        {
+            var name = DestinationInfFileNameSize > 0 ? new StringBuilder(DestinationInfFileNameSize) : null;
+            var result = SetupCopyOEMInfW(SourceInfFileName, OEMSourceMediaLocation, OEMSourceMediaType, CopyStyle, name, DestinationInfFileNameSize, ref RequiredSize, DestinationInfFileNameComponent);
+            DestinationInfFileName = name == null ? DestinationInfFileName : name.ToString();
+            return result;
+        }
     }
 
     public enum OemSourceMediaType

@@ -64,7 +64,7 @@ namespace CustomInstallDriverApp.Drivers
                     }
 
                     DevconHelper.NewDevcon(inputValue, "rescan");
-                    if (InstallApi.SetupCopyOEMInf(
+                    if (!InstallApi.SetupCopyOEMInf(
                           FullPath,
                           "",
                           OemSourceMediaType.SPOST_NONE,
@@ -110,7 +110,7 @@ namespace CustomInstallDriverApp.Drivers
                 if (inputValue.Function.Equals("INSTALL"))
                 {
                     //手动安装
-                    infNames = FileHelper.GetInfFile(FileHelper.GetFileNames(@"C:\Windows\INF", ".inf"), "PID_7961", "MediaTek");
+                    infNames = FileHelper.GetInfFile(FileHelper.GetFileNames(@"C:\Windows\INF", ".inf"), selectId, "MediaTek");
                     if (infNames.Count <= 0)
                     {
                         InstallApi.SetupCopyOEMInf(

@@ -64,7 +64,7 @@ namespace CustomInstallDriverApp.Drivers
                     }
 
                     DevconHelper.NewDevcon(inputValue, "rescan");
-                    if (InstallApi.SetupCopyOEMInf(
+                    if (!InstallApi.SetupCopyOEMInf(
                           FullPath,
                           "",
                           OemSourceMediaType.SPOST_NONE,

@@ -35,6 +35,8 @@ namespace CustomInstallDriverApp.Helpers
             using (var process = new Process { StartInfo = startInfo })
             {
                 process.Start();
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
             }
         }
         public static void NewDevcon(InputValue inputValue, string arguments, int sleep = 1000)
@@ -62,6 +64,8 @@ namespace CustomInstallDriverApp.Helpers
             using (var process = new Process { StartInfo = startInfo })
             {
                 process.Start();
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
             }
             Thread.Sleep(sleep);
         }

@@ -33,6 +33,7 @@ namespace CustomInstallDriverApp.Helpers
                     {
                         continue;
                     }
+                    path = string.Empty;
                     using (RegistryKey child = parentKey.OpenSubKey(subKey))
                     {
                         string[] valueNames = child.GetValueNames();
@@ -62,7 +63,7 @@ namespace CustomInstallDriverApp.Helpers
                     }
                 }
             }
-            return path;
+            return isHasSelectId ? path : string.Empty;
         }
 
         /// <summary>
@@ -89,6 +90,7 @@ namespace CustomInstallDriverApp.Helpers
                     {
                         continue;
                     }
+                    path = string.Empty;
                     using (RegistryKey child = parentKey.OpenSubKey(subKey))
                     {
                         string[] valueNames = child.GetValueNames();
@@ -118,7 +120,7 @@ namespace CustomInstallDriverApp.Helpers
                     }
                 }
             }
-            return path;
+            return isHasSelectId ? path : string.Empty;
         }
 
         /// <summary>
