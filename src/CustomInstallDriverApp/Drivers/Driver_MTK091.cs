@@ -14,10 +14,10 @@ namespace CustomInstallDriverApp.Drivers
     {
         public int Start(InputValue inputValue)
         {
-            var destinationFolder = string.Empty;
-            var infFolderPath = "SYSTEM\\CurrentControlSet\\Control\\Class";
+            var destinationInfName = string.Empty;
+            var classKeyPath = "SYSTEM\\CurrentControlSet\\Control\\Class";
             var bufferSize = 0;
-            var localPath = string.Empty;
+            var localHardwareId = string.Empty;
             var localInfName = string.Empty;
             var selectId = inputValue.DriverType.Equals("W") ? "PID_091A&MI_03" : "PID_091A&MI_00";
             var comparaId = inputValue.DriverType.Equals("W") ? "PID_091A" : "PID_091A";
@@ -40,11 +40,11 @@ namespace CustomInstallDriverApp.Drivers
                 {
                     inputValue.SelectId = DriverHelper.GetSelectId(selectId, comparaId);
                 }
-                localPath = DriverHelper.GetHardwareID(inputValue);
+                localHardwareId = DriverHelper.GetHardwareID(inputValue);
                 if (inputValue.Function.Equals("INSTALL"))
                 {
                     var hardwareId = string.Empty;
-                    if (RegistryHelper.ReadRegistValue(inputValue, infFolderPath, out localInfName, out hardwareId))//已安装
+                    if (RegistryHelper.ReadRegistValue(inputValue, classKeyPath, out localInfName, out hardwareId))//已安装
                     {
                         DevconHelper.NewDevcon(inputValue, "-f dp_delete " + localInfName);
                         DevconHelper.NewDevcon(inputValue, "Remove \"" + hardwareId + "\"");
@@ -59,8 +59,8 @@ namespace CustomInstallDriverApp.Drivers
                     if (DriverHelper.IsInstalled(inputValue))
                     {
                         DevconHelper.NewDevcon(inputValue, "rescan");
-                        localPath = DriverHelper.GetHardwareID(inputValue);
-                        DevconHelper.NewDevcon(inputValue, "Remove \"" + localPath + "\"", 2000);
+                        localHardwareId = DriverHelper.GetHardwareID(inputValue);
+                        DevconHelper.NewDevcon(inputValue, "Remove \"" + localHardwareId + "\"", 2000);
                     }
 
                     DevconHelper.NewDevcon(inputValue, "rescan");
@@ -69,7 +69,7 @@ namespace CustomInstallDriverApp.Drivers
                           "",
                           OemSourceMediaType.SPOST_NONE,
                           OemCopyStyle.SP_COPY_NEWER_ONLY,
-                          ref destinationFolder,
+                          ref destinationInfName,
                           bufferSize,
                           ref bufferSize,
                           null
@@ -79,14 +79,14 @@ namespace CustomInstallDriverApp.Drivers
                     }
                     else
                     {
-                        DevconHelper.NewDevcon(inputValue, $"update {inputValue.InfName} \"{localPath}\"");
+                        DevconHelper.NewDevcon(inputValue, $"update {inputValue.InfName} \"{localHardwareId}\"");
                     }
 
                 }
                 if (inputValue.Function.Equals("UNINSTALL"))
                 {
                     var hardwareId = string.Empty;
-                    if (RegistryHelper.ReadRegistValue(inputValue, infFolderPath, out localInfName, out hardwareId))
+                    if (RegistryHelper.ReadRegistValue(inputValue, classKeyPath, out localInfName, out hardwareId))
                     {
                         DevconHelper.NewDevcon(inputValue, "-f dp_delete " + localInfName);
                         DevconHelper.NewDevcon(inputValue, "Remove \"" + hardwareId + "\"");
@@ -94,8 +94,8 @@ namespace CustomInstallDriverApp.Drivers
                     }
                     if (DriverHelper.IsInstalled(inputValue))
                     {
-                        localPath = DriverHelper.GetHardwareID(inputValue);
-                        DevconHelper.NewDevcon(inputValue, "Remove \"" + localPath + "\"", 2000);
+                        localHardwareId = DriverHelper.GetHardwareID(inputValue);
+                        DevconHelper.NewDevcon(inputValue, "Remove \"" + localHardwareId + "\"", 2000);
                         DevconHelper.NewDevcon(inputValue, "rescan");
                     }
                     infNames = FileHelper.GetInfFile(FileHelper.GetFileNames(@"C:\Windows\INF", ".inf"), inputValue.SelectId, "MediaTek");
@@ -118,7 +118,7 @@ namespace CustomInstallDriverApp.Drivers
                           "",
                           OemSourceMediaType.SPOST_NONE,
                           OemCopyStyle.SP_COPY_NEWER_ONLY,
-                          ref destinationFolder,
+                          ref destinationInfName,
                           bufferSize,
                           ref bufferSize,
                           null
@@ -135,7 +135,7 @@ namespace CustomInstallDriverApp.Drivers
                           "",
                           OemSourceMediaType.SPOST_NONE,
                           OemCopyStyle.SP_COPY_NEWER_ONLY,
-                          ref destinationFolder,
+                          ref destinationInfName,
                           bufferSize,
                           ref bufferSize,
                           null
