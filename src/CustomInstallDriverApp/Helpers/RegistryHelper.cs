@@ -74,7 +74,7 @@ namespace CustomInstallDriverApp.Helpers
         /// <returns></returns>
         public static string ReadRegistHardwareID(string value, string guid, InputValue inputValue)
         {
-            string path = string.Empty;
+            string hardwareId = string.Empty;
             bool isHasSelectId = false;
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
@@ -90,7 +90,7 @@ namespace CustomInstallDriverApp.Helpers
                     {
                         continue;
                     }
-                    path = string.Empty;
+                    hardwareId = string.Empty;
                     using (RegistryKey child = parentKey.OpenSubKey(subKey))
                     {
                         string[] valueNames = child.GetValueNames();
@@ -98,7 +98,7 @@ namespace CustomInstallDriverApp.Helpers
                         {
                             if (valueName.Contains("ComponentId"))
                             {
-                                path = child.GetValue(valueName).ToString();
+                                hardwareId = child.GetValue(valueName).ToString();
                             }
                             if (child.GetValue(valueName).ToString().Contains(value))
                             {
@@ -120,7 +120,7 @@ namespace CustomInstallDriverApp.Helpers
                     }
                 }
             }
-            return isHasSelectId ? path : string.Empty;
+            return isHasSelectId ? hardwareId : string.Empty;
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace CustomInstallDriverApp.Helpers
                     {
                         continue;
                     }
-                    success = GetSubKey(inputValue, localPath + "\\" + subKey, out string InfName, out string HardwareId);
+                    success = GetSubKey(inputValue, localPath + "\\" + subKey, out _, out _);
                     if (success)
                     {
                         break;
@@ -209,8 +209,7 @@ namespace CustomInstallDriverApp.Helpers
                     {
                         Console.WriteLine("======================Start递归子项名：{0}", newSubKey);
                     }
-                    var any = Guid.TryParse(newSubKey, out Guid type);
-                    if (any)
+                    if (Guid.TryParse(newSubKey, out _))
                     {
                         return GetSubKey(inputValue, name + "\\" + newSubKey, out infName, out hardwareId);
                     }
