@@ -11,7 +11,7 @@ namespace CustomInstallDriverApp
             var inputValue = new InputValue(args);
             if (!inputValue.CanUse)
             {
-                System.Console.WriteLine("Input args invalid");
+                Console.WriteLine("Input args invalid");
                 return -1;
             }
 

@@ -30,6 +30,6 @@ namespace CustomInstallDriverApp.Api
 
     public enum OemCopyStyle
     {
-        SP_COPY_NEWER_ONLY = 0x0010000
+        SP_COPY_NEWER_ONLY = 0x00010000
     }
 }
